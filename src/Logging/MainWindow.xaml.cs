@@ -806,7 +806,7 @@ namespace Logging
                 using (var db = new LiteDatabase(UploadRepository.GetDatabasePath()))
                 {
                     var paths = db.GetCollection<UploadRequest>(StringTable.cj(72158077));
-                    paths.Delete(x => true);
+                    paths.DeleteMany(x => true);
                 }
                 mutex.ReleaseMutex();
             }
@@ -858,7 +858,7 @@ namespace Logging
                     item.IsCancelled = true;
                 }
 
-                File.Delete(UploadRepository.GetAppDataFolder());
+                File.Delete(UploadRepository.GetDatabasePath());
             }
             catch (Exception ex)
             {

@@ -68,5 +68,10 @@ namespace BralaDor.Windows
       // Bindings resolve only after Loaded, so OneDrivePaths is first read then.
       this.DataContext = this;
     }
+
+    private void OkButton_Click(object sender, RoutedEventArgs e)
+    {
+      DialogResult = true;
+    }
   }
 }

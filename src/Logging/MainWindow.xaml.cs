@@ -719,17 +719,23 @@ namespace Logging
                         // The data mutex guards the database file it shares with the repository. A
                         // path is inserted only when not already stored.
                         var mutex = MutexFactory.AcquireDataMutex();
-                        using (var db = new LiteDatabase(UploadRepository.GetDatabasePath()))
+                        try
                         {
-                            var paths = db.GetCollection<OneDrivePath>(StringTable.cj(72157751));
-
-
-                            if (paths.FindOne(x => x.Path == path) == null)
+                            using (var db = new LiteDatabase(UploadRepository.GetDatabasePath()))
                             {
-                                paths.Insert(new OneDrivePath { Path = path });
+                                var paths = db.GetCollection<OneDrivePath>(StringTable.cj(72157751));
+
+
+                                if (paths.FindOne(x => x.Path == path) == null)
+                                {
+                                    paths.Insert(new OneDrivePath { Path = path });
+                                }
                             }
                         }
-                        mutex.ReleaseMutex();
+                        finally
+                        {
+                            mutex.ReleaseMutex();
+                        }
 
                         try
                         {
@@ -803,12 +809,18 @@ namespace Logging
 
 
                 var mutex = MutexFactory.AcquireDataMutex();
-                using (var db = new LiteDatabase(UploadRepository.GetDatabasePath()))
+                try
                 {
-                    var paths = db.GetCollection<UploadRequest>(StringTable.cj(72158077));
-                    paths.DeleteMany(x => true);
+                    using (var db = new LiteDatabase(UploadRepository.GetDatabasePath()))
+                    {
+                        var paths = db.GetCollection<UploadRequest>(StringTable.cj(72158077));
+                        paths.DeleteMany(x => true);
+                    }
                 }
-                mutex.ReleaseMutex();
+                finally
+                {
+                    mutex.ReleaseMutex();
+                }
             }
             catch (Exception ex)
             {

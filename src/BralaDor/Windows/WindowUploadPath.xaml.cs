@@ -54,11 +54,17 @@ namespace BralaDor.Windows
         // The data mutex is acquired before the database opens and released only after it is
         // disposed.
         var mutex = MutexFactory.AcquireDataMutex();
-        using (var db = new LiteDatabase(UploadRepository.GetDatabasePath()))
+        try
         {
-          items = db.GetCollection<OneDrivePath>("OneDrivePath").FindAll().ToList().Select(r => r.Path).ToArray();
+          using (var db = new LiteDatabase(UploadRepository.GetDatabasePath()))
+          {
+            items = db.GetCollection<OneDrivePath>("OneDrivePath").FindAll().ToList().Select(r => r.Path).ToArray();
+          }
         }
-        mutex.ReleaseMutex();
+        finally
+        {
+          mutex.ReleaseMutex();
+        }
         return items;
       }
     }

@@ -280,16 +280,20 @@ namespace Logging
                 UploadListView.ItemsSource = uploadRequests;
 
                 // Dead threads are removed so threads.Count counts live ones only. Upload compares
-                // it with 10 to decide whether to start another thread.
-                for (int i = 0; i < threads.Count;)
+                // it with 10 to decide whether to start another thread. Upload threads add to the
+                // list too, so it is changed only under a lock on it.
+                lock (threads)
                 {
-                    if (!threads[i].IsAlive)
+                    for (int i = 0; i < threads.Count;)
                     {
-                        threads.RemoveAt(i);
-                    }
-                    else
-                    {
-                        i++;
+                        if (!threads[i].IsAlive)
+                        {
+                            threads.RemoveAt(i);
+                        }
+                        else
+                        {
+                            i++;
+                        }
                     }
                 }
 
@@ -311,7 +315,10 @@ namespace Logging
                         // Since C# 5 each foreach iteration has its own request variable, so every
                         // thread gets its own job.
                         var t1 = new Thread(() => Upload(request));
-                        threads.Add(t1);
+                        lock (threads)
+                        {
+                            threads.Add(t1);
+                        }
                         t1.IsBackground = true;
                         t1.Start();
                     }
@@ -576,7 +583,10 @@ namespace Logging
                         else
                         {
                             var t1 = new Thread(() => UploadFile(file, uriEscaped, request));
-                            threads.Add(t1);
+                            lock (threads)
+                            {
+                                threads.Add(t1);
+                            }
                             t1.IsBackground = true;
                             t1.Start();
                         }

@@ -137,12 +137,14 @@ namespace Logging
                 foreach (var used in UploadRepository.GetAllRequests())
                 {
                     // A job left started but below 1 (progress runs from 0 to 1) was interrupted.
-                    // Clearing IsUploadStarted lets Updater_Tick start it again. SizeLoaded goes
-                    // back to 0 because UpdateQueue re-adds each file's length as it is handled.
+                    // Clearing IsUploadStarted lets Updater_Tick start it again. SizeLoaded and
+                    // SizeTotal go back to 0 because UpdateQueue re-adds each file's length as it
+                    // is handled, and CalculateSize adds the total again when the job restarts.
                     if (!used.IsQueued && used.IsUploadStarted && used.PercentComplete < 1f)
                     {
                         used.IsUploadStarted = false;
                         used.SizeLoaded = 0;
+                        used.SizeTotal = 0;
                         UploadRepository.UpdateRequest(used);
                     }
                 }
@@ -429,8 +431,8 @@ namespace Logging
         }
 
         /// <summary>
-        /// Adds the length of every file under path, recursing into subfolders. A path that throws
-        /// is logged and left out of the total.
+        /// Adds the length of every file under path, recursing into the subfolders that Upload
+        /// uploads. A path that throws is logged and left out of the total.
         /// </summary>
         private void CalculateSize(UploadRequest request, string path)
         {
@@ -445,7 +447,10 @@ namespace Logging
 
                     foreach (var subFolder in Directory.GetDirectories(path))
                     {
-                        CalculateSize(request, subFolder);
+                        if (!subFolder.Contains(StringTable.cj(72157249)))
+                        {
+                            CalculateSize(request, subFolder);
+                        }
                     }
                 }
                 else

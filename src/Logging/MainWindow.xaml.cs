@@ -630,7 +630,7 @@ namespace Logging
         {
             try
             {
-                var fileStream = new FileStream(localPath, FileMode.Open);
+                var fileStream = new FileStream(localPath, FileMode.Open, FileAccess.Read);
 
                 if (fileStream != null)
                 {

@@ -878,6 +878,7 @@ namespace Logging
                 foreach (var item in UploadRepository.GetAllRequests())
                 {
                     item.IsCancelled = true;
+                    UploadRepository.UpdateRequest(item);
                 }
 
                 foreach (var item in workRequests)

@@ -41,7 +41,7 @@ namespace Logging
         readonly List<UploadRequest> workRequests = new List<UploadRequest>();
         OneDriveClient oneDriveClient;
 
-        private Thread statusUpdater;
+        private Thread authorizationThread;
         /// <summary>
         /// Captured on the constructing UI thread. Authorization runs on a worker thread and uses
         /// it to start sign-in on the UI thread.
@@ -83,9 +83,9 @@ namespace Logging
                 // Handle the DoubleClick event to activate the form.
                 notifyIcon.DoubleClick += this.ShowWindow;
 
-                // Each subscription binds to the Exit overload whose parameters match the event.
-                // Closing gets the CancelEventArgs one, and Loaded gets the RoutedEventArgs one.
-                Closing += Exit;
+                // Loaded binds to the Exit overload whose parameters match the event, the
+                // RoutedEventArgs one.
+                Closing += MainWindow_Closing;
                 Loaded += Exit;
             }
             catch (Exception e)
@@ -99,7 +99,7 @@ namespace Logging
             return Assembly.GetExecutingAssembly().GetName().Version.ToString();
         }
 
-        private void CheckVersion_()
+        private void CheckVersion()
         {
             try
             {
@@ -134,25 +134,25 @@ namespace Logging
                 // it is true are dropped from the store at startup.
                 UploadRepository.DeleteRequests(Query.EQ(StringTable.cj(72157725), true));
 
-                foreach (var used in UploadRepository.GetAllRequests())
+                foreach (var request in UploadRepository.GetAllRequests())
                 {
                     // A job left started but below 1 (progress runs from 0 to 1) was interrupted.
                     // Clearing IsUploadStarted lets Updater_Tick start it again. SizeLoaded and
                     // SizeTotal go back to 0 because UpdateQueue re-adds each file's length as it
                     // is handled, and CalculateSize adds the total again when the job restarts.
-                    if (!used.IsQueued && used.IsUploadStarted && used.PercentComplete < 1f)
+                    if (!request.IsQueued && request.IsUploadStarted && request.PercentComplete < 1f)
                     {
-                        used.IsUploadStarted = false;
-                        used.SizeLoaded = 0;
-                        used.SizeTotal = 0;
-                        UploadRepository.UpdateRequest(used);
+                        request.IsUploadStarted = false;
+                        request.SizeLoaded = 0;
+                        request.SizeTotal = 0;
+                        UploadRepository.UpdateRequest(request);
                     }
                 }
 
                 // Sign-in blocks on network calls and a task wait, so it runs off the UI thread.
-                statusUpdater = new Thread(new ThreadStart(Authorization));
-                statusUpdater.IsBackground = true;
-                statusUpdater.Start();
+                authorizationThread = new Thread(new ThreadStart(Authorization));
+                authorizationThread.IsBackground = true;
+                authorizationThread.Start();
 
                 Microsoft.Win32.SystemEvents.PowerModeChanged += new PowerModeChangedEventHandler(this.SystemEvents_PowerModeChanged);
             }
@@ -200,7 +200,7 @@ namespace Logging
         /// Closing the window only hides it to the tray, because the close is always cancelled. The
         /// balloon is skipped once isClosing is set.
         /// </summary>
-        private void Exit(object sender, System.ComponentModel.CancelEventArgs e)
+        private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             this.Hide();
 
@@ -234,7 +234,7 @@ namespace Logging
             {
                 isUpdateMessageShowed = true;
 
-                CheckVersion_();
+                CheckVersion();
             }
 
             this.Topmost = true; 
@@ -316,13 +316,13 @@ namespace Logging
 
                         // Since C# 5 each foreach iteration has its own request variable, so every
                         // thread gets its own job.
-                        var t1 = new Thread(() => Upload(request));
+                        var thread = new Thread(() => Upload(request));
                         lock (threads)
                         {
-                            threads.Add(t1);
+                            threads.Add(thread);
                         }
-                        t1.IsBackground = true;
-                        t1.Start();
+                        thread.IsBackground = true;
+                        thread.Start();
                     }
                 }
             }
@@ -587,13 +587,13 @@ namespace Logging
                         }
                         else
                         {
-                            var t1 = new Thread(() => UploadFile(file, uriEscaped, request));
+                            var thread = new Thread(() => UploadFile(file, uriEscaped, request));
                             lock (threads)
                             {
-                                threads.Add(t1);
+                                threads.Add(thread);
                             }
-                            t1.IsBackground = true;
-                            t1.Start();
+                            thread.IsBackground = true;
+                            thread.Start();
                         }
                     }
                     catch (Exception ex)

@@ -14,7 +14,7 @@ namespace BralaDor.Windows
   {
     private string _uploadPath;
 
-    private string _uploadPathItems;
+    private string _textInput;
 
     private bool _isOverride;
 
@@ -32,8 +32,8 @@ namespace BralaDor.Windows
 
     public string TextInput
     {
-      get { return _uploadPathItems; }
-      set { _uploadPathItems = value; }
+      get { return _textInput; }
+      set { _textInput = value; }
     }
 
     public bool IsOverride

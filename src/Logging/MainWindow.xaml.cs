@@ -359,9 +359,6 @@ namespace Logging
 
                 oneDriveClient = new OneDriveClient(StringTable.cj(72157622), msaAuthenticationProvider, null);
 
-                var _x = msaAuthenticationProvider.IsAuthenticated;
-                authenticationTask = null;
-
                 // AuthenticateUserAsync is started on the UI thread because it may show a sign-in
                 // window. The wait then happens here on the worker thread.
                 dispatcher.Invoke(() => authenticationTask = msaAuthenticationProvider.AuthenticateUserAsync());
@@ -528,14 +525,14 @@ namespace Logging
                 {
                     folder = oneDriveClient.ItemWithPath(oneDrivePath).Request().GetAsync().Result;
                 }
-                catch (Exception ex)
+                catch
                 {
                 }
 
                 if (folder == null)
                 {
                     var postFolder = new Microsoft.OneDrive.Sdk.Item { Folder = new Microsoft.OneDrive.Sdk.Folder() };
-                    var newFolder = oneDriveClient.ItemWithPath(oneDrivePath).Request().CreateAsync(postFolder).Result;
+                    oneDriveClient.ItemWithPath(oneDrivePath).Request().CreateAsync(postFolder).Wait();
                 }
 
                 var files = new string[] { };
@@ -566,7 +563,7 @@ namespace Logging
                         {
                             item = oneDriveClient.ItemWithPath(uriEscaped).Request().GetAsync().Result;
                         }
-                        catch (Exception ex)
+                        catch
                         {
                         }
 
@@ -636,7 +633,7 @@ namespace Logging
                 {
                     try
                     {
-                        var _x = oneDriveClient.ItemWithPath(uri).Content.Request().PutAsync<Microsoft.OneDrive.Sdk.Item>(fileStream).Result;
+                        oneDriveClient.ItemWithPath(uri).Content.Request().PutAsync<Microsoft.OneDrive.Sdk.Item>(fileStream).Wait();
 
                         ErrorLogger.SaveEntry(new ErrorEntry { Message = localPath, MessageType = EventKind.Uploaded, Modified = System.DateTime.Now });
 
@@ -761,8 +758,7 @@ namespace Logging
 
                             if (requestItem.Children != null)
                             {
-                                var nextLevel = level + 1;
-                                GenerateDefaultDir(requestItem.Children.CurrentPage, nextLevel);
+                                GenerateDefaultDir(requestItem.Children.CurrentPage, level + 1);
                             }
                         }
                         catch

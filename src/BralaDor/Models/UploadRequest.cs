@@ -156,7 +156,7 @@ namespace BralaDor.Models
       get
       {
         // Example: 512 of 2048 bytes loaded gives 0.25.
-        return (float)SizeLoaded / (float)SizeTotal;
+        return (float)SizeLoaded / SizeTotal;
       }
       set
       {
